@@ -35,7 +35,8 @@ public class LoadLevel : MonoBehaviour {
 	Dropdown diffSelect;
 	/// <summary>
 	/// This is the difficulty whose data every SaveGameData and LoadGameData call in this class
-	/// uses. It is static, so it keeps its value across reloads of this scene.
+	/// uses. It is static, so it keeps its value across reloads of this scene. Awake takes it from
+	/// the save.
 	/// </summary>
 	static int difficulty;
 	int bossCost;
@@ -47,6 +48,7 @@ public class LoadLevel : MonoBehaviour {
 
 	void Awake () {
 		
+		difficulty = PersistentData.instance.difficulty;
 		selectArrow = GameObject.Find("SelectArrow").GetComponent<RectTransform>();
 		currentMenu = "Bosses";
 		currentMenuS = "SocialMedia";
