@@ -35,6 +35,7 @@ public class Sensitivity : MonoBehaviour {
 	{
 		PersistentData.instance.tablet = ans;
 		ArcherController.instance.tablet = ans;
+		tablet = ans;
 
 		PersistentData.instance.SaveGameData (PersistentData.instance.difficulty);
 	}
