@@ -142,6 +142,29 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void SavesInTheMenuKeepToTheSavedDifficulty()
+	{
+		using GameRun game = new GameRun ();
+		game.Click ("SetDifficulty", "2");
+		game.Data.bossLvlReached = 3;
+		game.Data.SaveGameData (2);
+
+		game.Start ();
+		game.Click ("CloseShop");
+		game.Click ("SetDifficulty", "0");
+		Assert.Equal (0, game.Data.bossLvlReached);
+	}
+
+	[Fact]
+	public void TabletModeSetInTheLevelDoublesTheNextSensitivity()
+	{
+		using GameRun game = new GameRun ();
+		LoadingScreenManager.LoadScene (2);
+		game.Run ("frames 2", "click Gameplay Sensitivity.TabletMode true", "click Gameplay Sensitivity.TouchSens 0.5");
+		Assert.Equal (1f, ArcherController.instance.sens);
+	}
+
+	[Fact]
 	public void AFailedScoreReportSaysSo()
 	{
 		using GameRun game = new GameRun ();
