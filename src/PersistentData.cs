@@ -113,6 +113,7 @@ public class PersistentData : MonoBehaviour {
 		data.selectArrowPosition = selectArrowPosition;
 		data.tutorial = tutorial;
 		data.totalPlayTime = totalPlayTime +  new TimeSpan(0, 0, (int)Time.realtimeSinceStartup) - timeSinceLastSave;
+		totalPlayTime = data.totalPlayTime;
 		data.tablet = tablet;
 		data.bundlePurchased = bundlePurchased;
 		data.doubleDiamStart = doubleDiamStart;

@@ -49,6 +49,9 @@ public class JobTests {
 		PersistentData.character = "Knight";
 		PersistentData.palette = "Ember";
 		PersistentData.paletteNum = 2;
+		game.Run ("frames 600");
+		data.SaveGameData (0);
+		game.Run ("frames 600");
 		data.SaveGameData (0);
 
 		game.Start ();
@@ -56,6 +59,7 @@ public class JobTests {
 		Assert.Equal ((1234, true, 0.5f, 0.25f, true, true, 64f, false), (data.diaCount, data.unlockedCharacters [4], data.musicVolume, data.audioVolume, data.musicMuted, data.audioMuted, data.selectArrowPosition, data.tutorial));
 		Assert.Equal ((true, true, true, 5, 3, new DateTime (2026, 1, 2)), (data.tablet, data.bundlePurchased, data.ratedGame, data.gameStarts, data.bossLvlSelect, data.doubleDiamStart));
 		Assert.Equal ((0.75f, "Knight", "Ember", 2), (PersistentData.sens, PersistentData.character, PersistentData.palette, PersistentData.paletteNum));
+		Assert.Equal (20, data.totalPlayTime.TotalSeconds);
 	}
 
 	[Fact]
