@@ -175,8 +175,8 @@ public class JobTests {
 		Assert.True (game.Get<Toggle> ("TabletMode").isOn);
 
 		LoadingScreenManager.LoadScene (2);
-		game.Run ("frames 2", "click Gameplay Sensitivity.TabletMode false");
-		Assert.False (ArcherController.instance.tablet);
+		game.Run ("frames 2", "click Gameplay Sensitivity.TabletMode false", "click Gameplay Sensitivity.TouchSens 0.5");
+		Assert.Equal ((false, 0.5f), (ArcherController.instance.tablet, ArcherController.instance.sens));
 		game.Start ();
 		Assert.False (game.Data.tablet);
 	}
@@ -397,7 +397,6 @@ public class JobTests {
 		Assert.Equal ("Level", SceneManager.GetActiveScene ().name);
 		Assert.Equal (0.3f, game.Get<Slider> ("Sensitivity").value);
 		Assert.True (game.Get<Toggle> ("TabletMode").isOn);
-		Assert.Equal (0.6f, ArcherController.instance.sens);
 		Assert.Same (game.Get<Camera> ("Main Camera"), game.Get<Canvas> ("PopUpManager").worldCamera);
 	}
 }

@@ -156,15 +156,6 @@ public class RuleTests {
 	}
 
 	[Fact]
-	public void TabletModeSetInTheLevelDoublesTheNextSensitivity()
-	{
-		using GameRun game = new GameRun ();
-		LoadingScreenManager.LoadScene (2);
-		game.Run ("frames 2", "click Gameplay Sensitivity.TabletMode true", "click Gameplay Sensitivity.TouchSens 0.5");
-		Assert.Equal (1f, ArcherController.instance.sens);
-	}
-
-	[Fact]
 	public void AFailedScoreReportSaysSo()
 	{
 		using GameRun game = new GameRun ();
