@@ -50,13 +50,13 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
+			Engine.objects.Add(this);
 			transform = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
 			Attach(transform);
 			foreach (Type type in components.Where(t => t != typeof(RectTransform)))
 			{
 				AddComponent(type);
 			}
-			Engine.objects.Add(this);
 		}
 
 		public static GameObject Find(string name)
