@@ -27,6 +27,7 @@ namespace UnityEngine
 		{
 			objects.Clear();
 			coroutines.Clear();
+			unawakened.Clear();
 			scenes = sceneList;
 			pendingScene = -1;
 			Time.frameCount = 0;
