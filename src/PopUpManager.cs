@@ -55,6 +55,7 @@ public class PopUpManager : MonoBehaviour {
 		coroutine = ShowNewPopUp (titleString, messageString);
 		if (thisScene.name != "Level")
 		{
+			StopAllCoroutines ();
 			StartCoroutine (coroutine);
 		}
 		else {
@@ -66,6 +67,7 @@ public class PopUpManager : MonoBehaviour {
 					if (canvas != null) {
 						canvas.enabled = false;
 					}
+					StopAllCoroutines ();
 					StartCoroutine (coroutine);
 				}
 			}
@@ -78,6 +80,7 @@ public class PopUpManager : MonoBehaviour {
 		coroutine = ShowNewInterPopUp (titleString, messageString);
 		if (thisScene.name != "Level")
 		{
+			StopAllCoroutines ();
 			StartCoroutine (coroutine);
 			this.callback = callback;
 		}
@@ -90,6 +93,7 @@ public class PopUpManager : MonoBehaviour {
 					if (canvas != null) {
 						canvas.enabled = false;
 					}
+					StopAllCoroutines ();
 					StartCoroutine (coroutine);
 					this.callback = callback;
 				}

@@ -160,6 +160,14 @@ namespace UnityEngine
 			}
 		}
 
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine coroutine in Engine.coroutines.Where(c => c.owner == this))
+			{
+				coroutine.stopped = true;
+			}
+		}
+
 		Coroutine StartCoroutine(IEnumerator routine, string methodName)
 		{
 			Coroutine coroutine = new Coroutine { owner = this, routine = routine, methodName = methodName };
