@@ -11,6 +11,6 @@ public class SetCamera : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		canvas.worldCamera = Camera.current;
+		canvas.worldCamera = Camera.main;
 	}
 }

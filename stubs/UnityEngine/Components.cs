@@ -43,7 +43,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public static Camera current
+		public static Camera main
 		{
 			get { return FindObjectOfType<Camera>(); }
 		}
