@@ -125,7 +125,7 @@ public class LoadLevel : MonoBehaviour {
 		StartCoroutine("FadeIn");
 		playerAnim.Play("Idle");
 		// The arrow's x position is restored from the saved position that SetArrowPosition stores.
-		selectArrow.anchoredPosition = new Vector3 (PersistentData.instance.selectArrowPosition, this.transform.position.y);
+		selectArrow.anchoredPosition = new Vector3 (PersistentData.instance.selectArrowPosition, selectArrow.anchoredPosition.y);
 		upperAnim.Play("CharacterNormal");
 		lowerAnim.Play("DiamondNormal");
 		upperAnimS.Play("AudNorm");
@@ -248,7 +248,7 @@ public class LoadLevel : MonoBehaviour {
 	{
 		// This keeps the arrow's current y position and moves only x. The new x is saved straight
 		// away.
-		selectArrow.anchoredPosition = new Vector3 (i,selectArrow.position.y);
+		selectArrow.anchoredPosition = new Vector3 (i,selectArrow.anchoredPosition.y);
 		PersistentData.instance.selectArrowPosition = i;
 		PersistentData.instance.SaveGameData(difficulty);
 	}
