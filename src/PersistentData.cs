@@ -170,7 +170,15 @@ public class PersistentData : MonoBehaviour {
 		else {
 			bf = new BinaryFormatter ();
 			file = new FileStream (filename, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
-			data = (ScoreData)bf.Deserialize (file);
+			try
+			{
+				data = (ScoreData)bf.Deserialize (file);
+			}
+			catch
+			{
+				file.Close ();
+				throw;
+			}
 			loadedData = true;
 
 		}
@@ -419,6 +427,7 @@ public class PersistentData : MonoBehaviour {
 		paletteNum = data.paletteNum;
 		Debug.Log (string.Format("Palette was not null, reading data. {0}", paletteNum));
 
+		file.SetLength (0);
 		bf.Serialize (file, data);
 		file.Close ();
 		if (SceneManager.GetActiveScene ().buildIndex == 0)
