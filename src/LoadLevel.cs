@@ -773,10 +773,10 @@ public class LoadLevel : MonoBehaviour {
 
 	public void DMenuEnter() //mode selection
 	{
-		StartCoroutine("DifficlutyMenuEnter");
+		StartCoroutine("DifficultyMenuEnter");
 	}
 
-	public IEnumerator DifficlutyMenuEnter()
+	public IEnumerator DifficultyMenuEnter()
 	{
 
 		RectTransform easy = GameObject.Find("Easy").GetComponent<RectTransform>();
