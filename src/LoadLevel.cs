@@ -121,7 +121,6 @@ public class LoadLevel : MonoBehaviour {
 		tutorial.isOn = PersistentData.instance.tutorial;
 		tabletMd = GameObject.Find("TabletMode").GetComponent<Toggle>();
 		tabletMd.isOn = PersistentData.instance.tablet;
-		AudioSource[] sources = GetComponents<AudioSource>();
 		StartCoroutine("FadeIn");
 		playerAnim.Play("Idle");
 		// The arrow's x position is restored from the saved position that SetArrowPosition stores.
